@@ -1,0 +1,14 @@
+namespace NorviRen.FollowDORLATRA.Enums
+{
+    /// <summary>
+    /// Passed with each ISynchronizeCharacter send to tag the data's channel.
+    /// </summary>
+    public enum DataSource
+    {
+        SocketIO,
+        Unet,
+        REST,
+        Local,
+        Other
+    }
+}
