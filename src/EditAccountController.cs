@@ -71,7 +71,7 @@ public class EditAccountController : MonoBehaviour
         j.AddField("nickname", nickname.text);
         j.AddField("password", password.text);
         j.AddField("firstName", firstname.text);
-        j.AddField(" ", lastname.text);
+        j.AddField("lastName", lastname.text);
         
         _as.UpdateAccount(j, EditAccountCallback);
     }

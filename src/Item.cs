@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public abstract class Item : Interactable
 {
+    public enum ItemType { Espiritualidad = 0, Comida = 1, Agua = 2 }
     protected Sprite icon = null;
     public Sprite Icon { get => icon; }
     public float Multiplier { get; set; } = 1f;

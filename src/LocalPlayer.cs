@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using NorviRen.FollowDORLATRA.Networking;
+using NorviRen.FollowDORLATRA.UI;
 using NorviRen.FollowDORLATRA.Enums;
 using Object = UnityEngine.Object;
 

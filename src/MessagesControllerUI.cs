@@ -1,5 +1,6 @@
 #pragma warning disable 618, 649
 using NorviRen.FollowDORLATRA.Mensajeria;
+using NorviRen.FollowDORLATRA.UI;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;

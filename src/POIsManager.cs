@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GoShared;
-using OfflineRouting;
 using NorviRen.FollowDORLATRA;
 using UnityEngine;
 using UnityEngine.UI;
@@ -443,7 +442,7 @@ public class POIsManager : MonoBehaviour {
         // throws.
         POI.Category categoria = (POI.Category)System.Enum.Parse(typeof(POI.Category), s);
 
-        POIService.GetNearbyPoints(categoria, radius, userActivity);
+        POIService.GetNearbyPoints(categoria, _lm.currentLocation);
     }
 
     public void CallNearbyPointByCategory(POI.Category categoria)

@@ -1,7 +1,5 @@
 using System;
 using NorviRen.FollowDORLATRA.Networking;
-using NorviRen.FollowDORLATRA.Networking.Services;
-using SFB;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using Ranking;
+using NorviRen.FollowDORLATRA.Examples;
 using UnityEngine;
 using UnityEngine.UI;
 

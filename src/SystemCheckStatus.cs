@@ -74,7 +74,7 @@ public class SystemCheckStatus : MonoBehaviour {
 
 		SetItemModalStatus(maxQuality, isMaxQualityEnable, noMaxFxDesc);
 
-		GraphicsQuality quality = isMaxQualityEnable ? GraphicsQuality.Max : GraphicsQuality.NoMax;
+		GraphicsQuality quality = isMaxQualityEnable ? GraphicsQuality.high : GraphicsQuality.low;
 		SettingsManager.UpdateDeviceSettings(quality);
 
 		panelBackground.SetActive(true);

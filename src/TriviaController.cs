@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Trivia;
 using Newtonsoft.Json;
 using NorviRen.FollowDORLATRA.Networking;
-using NorviRen.FollowDORLATRA.Networking.Services;
+using Networking.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

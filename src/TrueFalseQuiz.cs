@@ -3,4 +3,5 @@
 /// </summary>
 public class TrueFalseQuiz : Quiz
 {
+    protected override System.Collections.IEnumerator StartQuiz() { yield break; }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NorviRen.FollowDORLATRA.Pools;
 
 public class Video : Item
 {

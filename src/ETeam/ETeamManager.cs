@@ -1,5 +1,4 @@
 using NorviRen.FollowDORLATRA.Mensajeria;
-using Stores.common.services;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -69,7 +68,7 @@ namespace ETeam
         public void InviteNewMember(string toEmail)
         {
             int userId = GameManager.Instance.User.id;
-            string eTeamId = _currentETeam?.id;
+            string eTeamId = _currentETeam.id;
 
             _messagesManager.SendInvitation(toEmail, (o) => 
             {

@@ -1,6 +1,5 @@
 using Boo.Lang;
 using GoShared;
-using Messages.Requests;
 using Newtonsoft.Json;
 using NorviRen.FollowDORLATRA.Networking;
 using System;

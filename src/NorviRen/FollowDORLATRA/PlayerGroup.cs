@@ -1,14 +1,15 @@
 using GoShared;
 using UnityEngine;
 using System.Collections.Generic;
+using NorviRen.FollowDORLATRA.GameComponents;
 namespace NorviRen.FollowDORLATRA{
 	public class PlayerGroup : BaseCharacter {
 		readonly float scoreMultiplier = 2.0f;
         [SerializeField]
         GameObject humanPlayerPrefab = null;
-        List<HumanPlayer> players = null;
+        List<HumanPlayer> players = new List<HumanPlayer>();
         LocalPlayer localPlayer = null;
-        List<HumanPlayer> playersPool = null;
+        List<HumanPlayer> playersPool = new List<HumanPlayer>();
 		int maxPlayers = 20;
 		float distanceCheckEvery = 10f;
 		float distanceThreshold = 300f;

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using Networking.Services;
-using UnityEngine.Serialization;
 
 namespace NorviRen.FollowDORLATRA.Mensajeria
 {

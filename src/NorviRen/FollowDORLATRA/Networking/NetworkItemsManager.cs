@@ -9,7 +9,6 @@ using SocketIO;
 using UnityEngine;
 using Newtonsoft.Json;
 using System.IO;
-using Networking.Entities;
 
 namespace NorviRen.FollowDORLATRA.Networking
 {

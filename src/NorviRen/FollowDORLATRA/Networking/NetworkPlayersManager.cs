@@ -1,7 +1,5 @@
 using Networking.Interfaces;
 using NorviRen.FollowDORLATRA.Enums;
-using NorviRen.FollowDORLATRA.Networking.Enums;
-using NorviRen.FollowDORLATRA.Networking.Responses;
 using SocketIO;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,8 +7,6 @@ using System.Linq;
 using UnityEngine;
 using Newtonsoft.Json;
 using UnityEngine.Events;
-using Messages.Requests;
-using Requests;
 using NorviRen.FollowDORLATRA.Networking;
 using System;
 using GoShared;

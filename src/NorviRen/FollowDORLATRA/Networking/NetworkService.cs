@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Networking.Entities;
 using Networking.Interfaces;
 using Networking.Services;
 using NorviRen.FollowDORLATRA.Enums;
-using NorviRen.FollowDORLATRA.Networking.Services;
 using SocketIO;
 using UnityEngine;
 using GoShared;

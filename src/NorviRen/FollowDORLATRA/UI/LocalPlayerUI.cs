@@ -106,7 +106,7 @@ namespace NorviRen.FollowDORLATRA.UI
             var user = GameManager.Instance.User;
             if (user != null && user.extraData1 != null && user.extraData1.imagenPerfil != null)
             {
-                var texture = user.extraData1.imagenPerfil.StringToTexture();
+                var texture = StringTransformer.StringToTexture(user.extraData1.imagenPerfil);
 
                 foreach (Image img in _profilePhotos)
                 {
