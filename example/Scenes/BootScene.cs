@@ -33,7 +33,4 @@ public static partial class GameScenes
         var errors = Obj("ErrorHandler");
         errors.Add<ErrorHandler>("reportCanvas", Obj("ReportCanvas", errors, false));
     }
-
-    static void BuildMenu() { }
-    static void BuildInGameCore(InGame g) { }
 }
