@@ -1,4 +1,5 @@
-// Stand-in for the Consolation in-game log console: only its visibility flag is used.
+// Stand-in for the Consolation in-game log console: a visibility flag and the log lines it keeps; nothing is drawn.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Consolation
@@ -6,5 +7,10 @@ namespace Consolation
     public class Console : MonoBehaviour
     {
         public bool visible;
+        public readonly List<string> lines = new List<string>();
+
+        void OnEnable() => Application.logMessageReceived += Keep;
+        void OnDisable() => Application.logMessageReceived -= Keep;
+        void Keep(string condition, string stackTrace, LogType type) => lines.Add(condition);
     }
 }
