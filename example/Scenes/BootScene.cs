@@ -12,7 +12,8 @@ public static partial class GameScenes
     static void BuildBoot()
     {
         Obj("DontDestroyCleaner").Add<DontDestroyCleaner>();
-        Obj("GameManager").Add<GameManager>("getServerItems", true, "flags", new[] { Blank("ar"), Blank("br"), Blank("es") });
+        Obj("GameManager").Add<GameManager>("getServerItems", true, "flags",
+            System.Array.ConvertAll(new[] { "AR", "BR", "CL", "FR", "IT", "MX", "PT", "ES", "US", "UY" }, c => Blank(c)));
 
         var ns = Obj("NetworkService");
         ns.Add<SocketIOComponent>();

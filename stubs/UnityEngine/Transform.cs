@@ -27,7 +27,13 @@ namespace UnityEngine
         public Vector3 up => Vector3.up;
         public Vector3 right => Vector3.right;
         public void Translate(Vector3 translation) => position = position + translation;
-        public void LookAt(Vector3 worldPosition) { }
+        // Turns to face the point: yaw about Y, then pitch about X.
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.x == 0 && d.y == 0 && d.z == 0) return;
+            rotation = Quaternion.Euler((float)(-Math.Atan2(d.y, Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / Math.PI), (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI), 0);
+        }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
