@@ -22,7 +22,7 @@ public static partial class Program
         g.Location.SetLocation(at.latitude, at.longitude);
         g.Player.transform.position = at.convertCoordinateToVector();
         Host.Step(2);
-        Debug.Log("[game] Walked to " + at.description() + ": sent " + LastEmit("updatePlayerPosition"));
+        Debug.Log($"[game] Walked to {at.latitude:F5}, {at.longitude:F5}: sent " + LastEmit("updatePlayerPosition"));
 
         Host.Tap(coin.gameObject);
         Host.Step(3);

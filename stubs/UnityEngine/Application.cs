@@ -14,6 +14,7 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
+        internal static void ResetLog() => logMessageReceived = null;
         static string dataPath;
 
         public static string persistentDataPath

@@ -18,6 +18,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            Application.ResetLog();
             UnityEngine.SceneManagement.SceneManager.Reset();
             Unity.Entities.ComponentSystem.Reset();
             PlayerPrefs.DeleteAll();
