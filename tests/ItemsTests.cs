@@ -129,23 +129,23 @@ public class ItemsTests : GameTest
         Assert.Equal(Data.hunger, Find<Image>(clock.gameObject, "Fill").fillAmount, 3);
         Assert.Equal((Data.hunger * 100).ToString("##0") + " / 100", Find<Text>(clock.gameObject, "Text").text);
 
-        // An empty stat raises the low flag; the map then keeps only that stat's items (bread) until it refills.
+        // An empty stat raises the low flag and hides that stat's items (bread) until it refills.
         var coin = Object.FindObjectsOfType<Coin>().First();
         var food = Near<Food>(10);
         Data.hunger = 0.04f;
         Host.StepSeconds(0.3f);
         Assert.True(clock.GetComponent<Animator>().GetBool("onLowResource"));
         Assert.Equal("4 / 100", Find<Text>(clock.gameObject, "Text").text);
-        Assert.False(coin.gameObject.activeSelf);
-        Assert.True(food.gameObject.activeSelf);
+        Assert.True(coin.gameObject.activeSelf);
+        Assert.False(food.gameObject.activeSelf);
 
-        Host.Tap(food.gameObject);
+        Game.LocalPlayer.FillHunger(1f);
         Host.StepSeconds(0.3f);
         Assert.True(clock.localScale.x > 1f);
         Host.StepSeconds(3);
         Assert.Equal(Vector3.one, clock.localScale);
         Assert.False(clock.GetComponent<Animator>().GetBool("onLowResource"));
-        Assert.True(coin.gameObject.activeSelf);
+        Assert.True(food.gameObject.activeSelf);
     }
 
     [Fact]

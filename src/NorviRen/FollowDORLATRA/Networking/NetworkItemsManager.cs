@@ -357,13 +357,13 @@ namespace NorviRen.FollowDORLATRA.Networking
         public static void HideItemsByItemId(int itemId)
         {
             if(!_idToFilter.Contains(itemId)) _idToFilter.Add(itemId);
-            // Items whose itemId is in the list end up active, and all others inactive.
+            // Items whose itemId is in the list end up inactive, and all others active.
             foreach(var item in _itemsOnline)
             {
                 var isFilter = _idToFilter.Contains(item.itemId);
-                if(item.GetGameObject().activeInHierarchy != isFilter)
+                if(item.GetGameObject().activeInHierarchy == isFilter)
                 {
-                    item.GetGameObject().SetActive(isFilter);
+                    item.GetGameObject().SetActive(!isFilter);
                 }   
             }
         }
