@@ -161,7 +161,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(keys ?? new Keyframe[0], k => k.time)); }
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {
