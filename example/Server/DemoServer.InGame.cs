@@ -83,6 +83,7 @@ public static partial class DemoServer
 
         GameServer.Answer("inGame", d =>
         {
+            PlayerEntered?.Invoke(d);
             double lat = Num(d["latitud"]), lng = Num(d["longitud"]);
             var clients = new JSONObject();
             string id = d["id"].str, nick = id;

@@ -51,12 +51,9 @@ public static partial class DemoServer
         }
         void SetState(string id, int state) { foreach (var m in mail.Where(m => (string)m["id"] == id)) m["currentState"] = state; }
 
-        var answers = Host.Get<Dictionary<string, Func<JSONObject, JSONObject>>>(typeof(GameServer), "answers");
-        answers.TryGetValue("inGame", out var inGame);
-        GameServer.Answer("inGame", d =>
+        PlayerEntered = d =>
         {
-            var res = inGame?.Invoke(d);
-            if (user != null) return res;
+            if (user != null) return;
             user = d["id"].str;
             var members = new JArray(Me(int.Parse(user)));
             foreach (var t in Teammates) members.Add(MemberJson(t.id, t.nickname, t.score, t.level));
@@ -69,8 +66,7 @@ public static partial class DemoServer
             GameServer.Push("getEteamPlayer", Json(new JObject { ["success"] = true, ["eteam"] = new JArray(team) }));
             GameServer.Push("getAllMessages", Json(new JObject { ["success"] = true, ["messages"] = new JArray(mail) }));
             GameServer.Push("listenInvitation", Json(new JObject { ["success"] = true, ["invitation"] = new JArray(invitations) }));
-            return res;
-        });
+        };
 
         GameServer.Answer("sendMessage", d =>
         {
