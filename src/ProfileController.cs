@@ -34,6 +34,11 @@ public class ProfileController : MonoBehaviour
     [SerializeField]
     private Slider _foodSlider;
 
+    private void OnEnable()
+    {
+        SetLocalPlayerProfile(GameManager.Instance.User);
+    }
+
     public void SetLocalPlayerProfile(Player player)
     {
 

@@ -51,6 +51,7 @@ public class ItemsTests : GameTest
     {
         EnterGame();
         uint coins = Data.Coins;
+        Assert.All(new[] { Game.CoinsText, Game.ProfileCoinsText }, t => Assert.Equal(coins.ToString(), t.text));
         var coin = Near<Coin>(30);
         Host.Tap(coin.gameObject);
         Assert.Equal(coins + 1, Data.Coins);

@@ -77,6 +77,18 @@ public class RestTests : GameTest, IDisposable
         EnterGame();
         Game.ProfileButton.onClick.Invoke();
         Host.Step();
+        var p = Game.Profile;
+        void AssertProfile(string nickname)
+        {
+            Assert.Equal(new[] { nickname, "María", "Pilar", DemoServer.Email, "1500", "0" },
+                new[] { "_textName", "_firstName", "_lastName", "_email", "_score", "_coins" }.Select(f => F<Text>(p, f).text));
+            Assert.StartsWith("Argentina", F<Text>(p, "_address").text);
+            Assert.EndsWith("(Córdoba)", F<Text>(p, "_address").text);
+            Assert.True(F<Image>(p, "_countryFlag").gameObject.activeSelf);
+            Assert.Equal(90f, F<Slider>(p, "_healthSlider").value);
+            Assert.Equal(70f, F<Slider>(p, "_waterSlider").value);
+        }
+        AssertProfile("mariapilar");
         var edit = Game.EditAccount;
         Click(Child(Game.ProfilePanel, "BtnEditAccount").GetComponent<Button>());
         var panel = Child(edit.gameObject, "EditPanel");
@@ -97,14 +109,7 @@ public class RestTests : GameTest, IDisposable
         Assert.Equal("mariadelpilar", GameManager.Instance.User.nickname);
         Assert.Equal("mariadelpilar", (string)DemoServer.Accounts[DemoServer.Email]["nickname"]);
 
-        var p = Game.Profile;
-        Assert.Equal(new[] { "mariadelpilar", "María", "Pilar", DemoServer.Email, "1500", "0" },
-            new[] { "_textName", "_firstName", "_lastName", "_email", "_score", "_coins" }.Select(f => F<Text>(p, f).text));
-        Assert.StartsWith("Argentina", F<Text>(p, "_address").text);
-        Assert.EndsWith("(Córdoba)", F<Text>(p, "_address").text);
-        Assert.True(F<Image>(p, "_countryFlag").gameObject.activeSelf);
-        Assert.Equal(90f, F<Slider>(p, "_healthSlider").value);
-        Assert.Equal(70f, F<Slider>(p, "_waterSlider").value);
+        AssertProfile("mariadelpilar");
 
         Click(Child(popup, "BtnOk").GetComponent<Button>());
         Assert.True(panel.activeSelf);

@@ -97,6 +97,7 @@ namespace NorviRen.FollowDORLATRA.UI
 
             // With no user loaded, ?. sets the text to null instead of throwing.
             puntaje.text = GameManager.Instance.User?.score.ToString();
+            monedas.text = monedasPerfil.text = thePlayer.localPlayerData.Coins.ToString();
 
             SetProfilePhoto();
         }
