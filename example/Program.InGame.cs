@@ -20,7 +20,6 @@ public static partial class Program
         var coin = Object.FindObjectsOfType<Coin>().First();
         var at = new Coordinates(coin.temporalData.lat - 0.0001, coin.temporalData.lng);
         g.Location.SetLocation(at.latitude, at.longitude);
-        g.Player.transform.position = at.convertCoordinateToVector();
         Host.Step(2);
         Debug.Log($"[game] Walked to {at.latitude:F5}, {at.longitude:F5}: sent " + LastEmit("updatePlayerPosition"));
 

@@ -203,6 +203,7 @@ public class InGameTests : GameTest
         GameServer.Push("updateItem", new JSONObject("{\"action\":\"remove\",\"item\":{\"id\":104}}"));
         Host.Step(2);
         Assert.True(card.GetComponentInChildren<Animator>().GetBool("itemPicked"));
+        Assert.False(MapItem(105).GetComponentInChildren<Animator>().GetBool("itemPicked"));
         Host.StepSeconds(4.5f);
         Assert.False(card.gameObject.activeSelf);
         Assert.Null(MapItem(104));

@@ -52,7 +52,11 @@ public class ItemsTests : GameTest
         EnterGame();
         uint coins = Data.Coins;
         Assert.All(new[] { Game.CoinsText, Game.ProfileCoinsText }, t => Assert.Equal(coins.ToString(), t.text));
-        var coin = Near<Coin>(30);
+        // The player walks to a few metres of the coin: the avatar follows the GPS.
+        var coin = Object.FindObjectsOfType<Coin>().First();
+        Game.Location.SetLocation(coin.temporalData.lat - 0.00003, coin.temporalData.lng);
+        Host.Step();
+        Assert.True(Vector3.Distance(Game.Player.transform.position, coin.transform.position) < 5);
         Host.Tap(coin.gameObject);
         Assert.Equal(coins + 1, Data.Coins);
         Assert.Equal("moneda", LastSound());

@@ -229,6 +229,9 @@ public class RestTests : GameTest, IDisposable
         Assert.Equal(new Vector2(45, 250), arrow.anchoredPosition);
         Assert.Equal(0f, arrow.anchorMin.y);
         Assert.True(anim.GetBool("Open"));
+        Click(F<Button>(q, "_previousButton"));
+        Host.Step();
+        Assert.Equal("Caminá por el mapa para encontrar objetos", text.text);
 
         var next = F<Button>(q, "_nextButton");
         Click(next);
@@ -423,13 +426,11 @@ public class RestTests : GameTest, IDisposable
         Assert.True(label.gameObject.activeSelf);
 
         ButtonHoldClick hold = null;
-        AnimatedCharacter character = null;
         PlayerGroup group = null;
         Host.Build(() =>
         {
             hold = Obj("Hold").Add<ButtonHoldClick>("maxHoldTime", 0.5f, "normalColor", Color.white, "pressedColor", Color.red);
             hold.gameObject.Add<Animator>(); hold.gameObject.Add<Image>();
-            character = Obj("Character").Add<AnimatedCharacter>(); character.gameObject.Add<Animator>();
             group = Obj("Group").Add<PlayerGroup>();
         });
         Host.Step();
@@ -441,12 +442,16 @@ public class RestTests : GameTest, IDisposable
         EventSystem.PointerUp(hold.gameObject);
         Assert.Equal(Color.white, hold.GetComponent<Image>().color);
 
-        var a = character.animator;
-        character.OnAnimationStateChange(MoveAvatar.AvatarAnimationState.Walk);
+        // The player's avatar follows the GPS: 3 m in 5 s walks, 3 m at once runs, the same fix stands.
+        var a = Child(Game.Player, "Model").GetComponent<Animator>();
+        var at = Game.Location.currentLocation;
+        Host.StepSeconds(5);
+        Game.Location.SetLocation(at.latitude + 0.00003, at.longitude);
         Assert.True(a.GetBool("isMoving") && !a.GetBool("isRunning"));
-        character.OnAnimationStateChange(MoveAvatar.AvatarAnimationState.Run);
+        Game.Location.SetLocation(at.latitude + 0.00006, at.longitude);
         Assert.True(a.GetBool("isMoving") && a.GetBool("isRunning"));
-        character.OnAnimationStateChange(MoveAvatar.AvatarAnimationState.Idle);
+        Assert.Equal(Game.Location.currentLocation.convertCoordinateToVector(), Game.Player.transform.position);
+        Game.Location.SetLocation(at.latitude + 0.00006, at.longitude);
         Assert.False(a.GetBool("isMoving") || a.GetBool("isRunning"));
 
         Assert.True(group.JoinGroup(Game.LocalPlayer));

@@ -35,7 +35,10 @@ public static partial class GameScenes
         g.Player.Add<CardAlbum>();
         g.Player.Add<Collider>();
         g.Player.Add<Rigidbody>();
-        Obj("Model", g.Player).Add<Animator>();
+        var model = Obj("Model", g.Player);
+        model.Add<Animator>();
+        var character = model.Add<AnimatedCharacter>();
+        g.Player.Add<MoveAvatar>("locationManager", g.Location).OnAnimationStateChanged.AddListener(character.OnAnimationStateChange);
         g.PlayerUI = BuildHud(g);
         g.LocalPlayer = g.Player.Add<LocalPlayer>("playerUI", g.PlayerUI, "floatingTextSpawner", g.FloatingText,
             "gradualIncrementMotion", AnimationCurve.Linear(0, 0, 1, 1));

@@ -174,7 +174,7 @@ namespace UnityEngine
             c.stack.Push(routine);
             routines.Add(c);
             Advance(c);
-            return c;
+            return c.done ? null : c;
         }
         static void Advance(Coroutine c)
         {
