@@ -13,6 +13,8 @@ public class ErrorHandler : MonoBehaviour
 {
     [SerializeField] private GameObject reportCanvas;
     [SerializeField] private int secondsToOpen = 7;
+    [SerializeField] private string mailServer = "mail.norviren.example";
+    [SerializeField] private int mailPort = 587;
     private bool openingButtons = false;
     
     private string logPath;
@@ -167,7 +169,7 @@ public class ErrorHandler : MonoBehaviour
     public void SendEmail()
     {
         MailMessage mail = new MailMessage();
-        SmtpClient SmtpServer = new SmtpClient("mail.norviren.example");
+        SmtpClient SmtpServer = new SmtpClient(mailServer);
     
         mail.From = new MailAddress("reports@norviren.example");
         mail.To.Add("developer@mailbox.example");
@@ -177,7 +179,7 @@ public class ErrorHandler : MonoBehaviour
         Attachment data = new Attachment(logPath);
         mail.Attachments.Add(data); 
 
-        SmtpServer.Port = 587;
+        SmtpServer.Port = mailPort;
         SmtpServer.Credentials = new NetworkCredential("reports@norviren.example", "SMTP_PASSWORD");
 
         SmtpServer.EnableSsl = true;

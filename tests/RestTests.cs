@@ -312,21 +312,30 @@ public class RestTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void J40_ErrorLog_FileHeaderLinesMailFailureWarnsAndReportCanvasOpens()
+    public void J40_ErrorLog_FileHeaderLinesMailedAndReportCanvasOpens()
     {
         string dir = Path.Combine(Path.GetTempPath(), "rest-j40-" + Environment.ProcessId);
         Application.persistentDataPath = dir;
         Boot();
         string file = Path.Combine(dir, "Logs", "error_log.txt");
         Debug.Log("hola desde el test");
+        int sent = ReportsMailServer.Received.Count;
         Debug.LogError("algo se rompió");
         string log = File.ReadAllText(file);
         Assert.Contains(SystemInfo.deviceModel, log.Split('\n')[0]);
         Assert.Contains("===================== LOG START =====================", log);
         Assert.Contains(" hola desde el test", log);
         Assert.Contains("Error Message: algo se rompió", log);
-        Assert.Contains(logs, l => l.StartsWith("Warning: Couldn't send log file by mail"));
-        Assert.Contains("Warning: Couldn't send log file by mail", log);
+        Assert.DoesNotContain(logs, l => l.StartsWith("Warning: Couldn't send log file by mail"));
+        Assert.Equal(sent + 1, ReportsMailServer.Received.Count);
+        var (from, to, raw) = ReportsMailServer.Received.Last();
+        Assert.Equal("reports@norviren.example", from);
+        Assert.Equal(new[] { "developer@mailbox.example" }, to);
+        var mail = MimeKit.MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(raw)));
+        Assert.Equal("ErrorLog from " + SystemInfo.deviceUniqueIdentifier, mail.Subject);
+        var attached = new MemoryStream();
+        mail.Attachments.OfType<MimeKit.MimePart>().Single(a => a.FileName == "error_log.txt").Content.DecodeTo(attached);
+        Assert.Contains("Error Message: algo se rompió", System.Text.Encoding.UTF8.GetString(attached.ToArray()));
 
         var canvas = F<GameObject>(Object.FindObjectOfType<ErrorHandler>(), "reportCanvas");
         Input.SetTouchCount(5);

@@ -9,6 +9,7 @@ public abstract partial class GameTest
 {
     protected GameTest()
     {
+        Program.StartReportsMail();
         Host.Reset();
         GameServer.Reset();
         GameScenes.Register();

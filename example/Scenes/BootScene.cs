@@ -32,6 +32,7 @@ public static partial class GameScenes
         sound.Add<SoundManager>("musicSource", music, "sfxSource", sfx, "clips", clips);
 
         var errors = Obj("ErrorHandler");
-        errors.Add<ErrorHandler>("reportCanvas", Obj("ReportCanvas", errors, false));
+        errors.Add<ErrorHandler>("reportCanvas", Obj("ReportCanvas", errors, false),
+            "mailServer", ReportsMailServer.Address, "mailPort", ReportsMailServer.Port);
     }
 }
