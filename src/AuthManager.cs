@@ -255,7 +255,7 @@ public class AuthManager : MonoBehaviour
             menuUI.popUpProfile.GetComponentInChildren<Text>().text = res[0]["message"].ToString();
         }
 
-        menuUI.btnConfirmCharacter.interactable = true;
+        menuUI.btnProfile.interactable = true;
     }
     
     

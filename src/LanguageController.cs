@@ -24,9 +24,6 @@ public class LanguageController : MonoBehaviour
 
     private void Awake()
     {
-        // Writing 0 before InitLanguage makes HasKey true, so this path always starts in index 0
-        // ("es-ar") and skips system detection.
-        PlayerPrefs.SetInt("LangIndex", 0);
         InitLanguage();
     }
 

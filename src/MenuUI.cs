@@ -212,8 +212,8 @@ public class MenuUI : MonoBehaviour
                 optionData.Add(data);
                 break;
             case SystemLanguage.English:
-                GameManager.CountriesDatabase.Add(countriesData.alpha2Code, translation.es != null ? translation.es : countriesData.name);
-                data.text = translation.es != null ? translation.es : countriesData.name;
+                GameManager.CountriesDatabase.Add(countriesData.alpha2Code, countriesData.name);
+                data.text = countriesData.name;
                 data.image = countriesData.flagSprite;
                 optionData.Add(data);
                 break;
@@ -239,7 +239,7 @@ public class MenuUI : MonoBehaviour
     }
     private void DropdownValueChanged(int newPosition)
     {
-        selectedCountry = GameManager.CountriesDatabase.Keys.ElementAt(newPosition - 1);
+        selectedCountry = newPosition > 0 ? GameManager.CountriesDatabase.Keys.ElementAt(newPosition - 1) : null;
     }
 
     public void ToggleInputType(InputField passwordInput)

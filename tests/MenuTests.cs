@@ -97,6 +97,10 @@ public class MenuTests : GameTest
         var logs = Logs(() => controller.ChangeLanguage(4));
         Assert.Contains(logs, l => l.Contains("lblNoSuchKey doesn't exist") && l.Contains("fr-fr"));
         Assert.Equal("", unknown.text);
+
+        SceneManager.LoadScene("Menu");
+        Host.Step(2);
+        Assert.Equal(("fr-fr", "Se connecter"), (LanguageController.GetLangFolder(), Label("BtnLoginSession")));
     }
 
     [Fact]
@@ -399,7 +403,7 @@ public class MenuTests : GameTest
 
     [Theory]
     [InlineData(SystemLanguage.Spanish, "Brasil")]
-    [InlineData(SystemLanguage.English, "Brasil")]
+    [InlineData(SystemLanguage.English, "Brazil")]
     [InlineData(SystemLanguage.Italian, "Brasile")]
     [InlineData(SystemLanguage.French, "Brésil")]
     [InlineData(SystemLanguage.German, "Brasil")]
@@ -461,5 +465,6 @@ public class MenuTests : GameTest
         Assert.True(Menu.popUpProfile.activeSelf);
         Assert.Equal("\"Servidor ocupado\"", PopupText(Menu.popUpProfile));
         Assert.True(Menu.btnConfirmCharacter.interactable);
+        Assert.True(Menu.btnProfile.interactable);
     }
 }
