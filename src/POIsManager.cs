@@ -322,6 +322,8 @@ public class POIsManager : MonoBehaviour {
         foreach (GameObject item in listaOrdenada)
         {
             AddNewRowPoi(item.GetComponent<POIController>().data);
+            // The new row keeps the shown or hidden state that the filters gave the row it replaces.
+            listaPuntos[listaPuntos.Count - 1].SetActive(item.activeSelf);
         }
 
         Debug.LogWarning("MOSTRAR LISTA POR DISTANCIAS: ");

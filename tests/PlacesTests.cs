@@ -33,10 +33,12 @@ public class PlacesTests : GameTest
     [Fact]
     public void J29_CategoryButtonListsNearbyPointsAndPutsThemOnTheMap()
     {
-        OpenPanel("church");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        try { OpenPanel("church"); } finally { CultureInfo.CurrentCulture = culture; }
         var ask = GameServer.Emitted.Single(e => e.ev == "nearPois").data;
         var here = Game.Location.currentLocation;
-        Assert.Equal((here.latitude.ToString(), here.longitude.ToString(), "church"), (ask["lat"].str, ask["lng"].str, ask["type"].str));
+        Assert.Equal((here.latitude.ToString(CultureInfo.InvariantCulture), here.longitude.ToString(CultureInfo.InvariantCulture), "church"), (ask["lat"].str, ask["lng"].str, ask["type"].str));
         Assert.Equal(new[] { "Parroquia San José", "Catedral Metropolitana", "Basílica de Luján" }, Names());
         var row = Game.POIs.listaPuntos[0].transform;
         Assert.Equal("icono_church", row.GetChild(0).GetComponent<Image>().sprite.name);
@@ -66,6 +68,10 @@ public class PlacesTests : GameTest
 
         Click(Game.POIsPanel, "BtnOrdenar");
         Assert.Equal(new[] { "Basílica de Luján", "Catedral Metropolitana", "Parroquia San José" }, Names());
+        Click(Game.POIsPanel, "Distancias/1000");
+        Click(Game.POIsPanel, "BtnOrdenar");
+        Assert.Equal(new[] { false, true, true }, Shown());
+        Click(Game.POIsPanel, "Distancias/1000");
         var mark = Game.POIs.listaPuntos[0].transform.Find("BtnMarcar");
         Click(mark.gameObject);
         Assert.True(mark.Find("Seleccionado").gameObject.activeSelf);
@@ -167,7 +173,7 @@ public class PlacesTests : GameTest
         GameServer.Answer("nearPois", d => new JSONObject(JsonConvert.SerializeObject(metres.Select((m, i) => new
         {
             id = "p" + i, name = "P" + i, address = "", type = "church",
-            lat = double.Parse(d["lat"].str, CultureInfo.CurrentCulture) + m / MetresPerDegree, lng = double.Parse(d["lng"].str, CultureInfo.CurrentCulture),
+            lat = double.Parse(d["lat"].str, CultureInfo.InvariantCulture) + m / MetresPerDegree, lng = double.Parse(d["lng"].str, CultureInfo.InvariantCulture),
         }))));
         OpenPanel("church");
         Assert.Equal(new[] { "0 mts", "500 mts", "1000 mts", "1001 mts", "5000 mts" }, Game.POIs.listaPuntos.Select(r => Txt(r.transform, "Distancia")));

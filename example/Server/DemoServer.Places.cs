@@ -42,10 +42,10 @@ public static partial class DemoServer
 
     static partial void SetupPlaces()
     {
-        // Points of a type around the asked location (sent as text in the client's culture).
+        // Points of a type around the asked location (sent as text with a decimal point).
         GameServer.Answer("nearPois", d =>
         {
-            double lat = double.Parse(d["lat"].str, CultureInfo.CurrentCulture), lng = double.Parse(d["lng"].str, CultureInfo.CurrentCulture);
+            double lat = double.Parse(d["lat"].str, CultureInfo.InvariantCulture), lng = double.Parse(d["lng"].str, CultureInfo.InvariantCulture);
             var near = Places.Select((p, i) => (p, i)).Where(x => x.p.type == d["type"].str).Select(x => new
             {
                 id = x.p.type + "-" + x.i, x.p.name, x.p.address, phoneNumber = x.p.phone, x.p.type, category = x.p.type,

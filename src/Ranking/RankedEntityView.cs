@@ -27,7 +27,8 @@ namespace Ranking
 				place.text = data.place.ToString();
 			}
 
-			if (profileImg != null)
+			// SetPhoto shows the logged-in user's photo, so only the user's own entry gets it.
+			if (profileImg != null && data.email == GameManager.Instance.User.email)
 			{
                 SetPhoto();
 			}

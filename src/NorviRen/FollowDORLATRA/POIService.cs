@@ -3,6 +3,7 @@ using GoShared;
 using Newtonsoft.Json;
 using NorviRen.FollowDORLATRA.Networking;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace NorviRen.FollowDORLATRA
@@ -35,10 +36,10 @@ namespace NorviRen.FollowDORLATRA
         public static void GetNearbyPoints( POI.Category type, double lat, double lng )
         {
             JSONObject j = new JSONObject();
-            // Coordinates go out as strings formatted with the current culture's decimal
-            // separator.
-            j.AddField( "lat", lat.ToString() );
-            j.AddField( "lng", lng.ToString() );
+            // Coordinates go out as strings with a point as the decimal separator, whatever the
+            // device's culture.
+            j.AddField( "lat", lat.ToString( CultureInfo.InvariantCulture ) );
+            j.AddField( "lng", lng.ToString( CultureInfo.InvariantCulture ) );
             j.AddField( "type", type.ToString() );
 
             _ns.EmitToServer( j, "nearPois", NearbyPointsResponse );
@@ -47,8 +48,8 @@ namespace NorviRen.FollowDORLATRA
         public static void GetNearbyPoints( POI.Category type, Coordinates coords )
         {
             JSONObject j = new JSONObject();
-            j.AddField( "lat", coords.latitude.ToString() );
-            j.AddField( "lng", coords.longitude.ToString() );
+            j.AddField( "lat", coords.latitude.ToString( CultureInfo.InvariantCulture ) );
+            j.AddField( "lng", coords.longitude.ToString( CultureInfo.InvariantCulture ) );
             j.AddField( "type", type.ToString() );
 
             _ns.EmitToServer( j, "nearPois", NearbyPointsResponse );
