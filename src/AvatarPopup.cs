@@ -41,8 +41,8 @@ public class AvatarPopup : MonoBehaviour
           string url = URI_SERVICE + "/Jugadores/" + humanPlayer.humanPlayerData.ID;
           UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Get(url);
           yield return webRequest.SendWebRequest();
-          // Only network errors are checked, so an HTTP error body still reaches the JSON parser.
-          if (!webRequest.isNetworkError)
+          // Network and HTTP errors are logged; only a good reply reaches the JSON parser.
+          if (!webRequest.isNetworkError && !webRequest.isHttpError)
           {
                Debug.Log("Json other player = " + webRequest.downloadHandler.text);
                Player data = JsonConvert.DeserializeObject<Player>(webRequest.downloadHandler.text);

@@ -15,6 +15,9 @@ public class ErrorHandler : MonoBehaviour
     [SerializeField] private int secondsToOpen = 7;
     [SerializeField] private string mailServer = "mail.norviren.example";
     [SerializeField] private int mailPort = 587;
+    // Not kept in code, where every copy of the build would carry it; empty when the reports
+    // server asks for no login.
+    [SerializeField] private string mailPassword = "";
     private bool openingButtons = false;
     
     private string logPath;
@@ -168,23 +171,25 @@ public class ErrorHandler : MonoBehaviour
     
     public void SendEmail()
     {
-        MailMessage mail = new MailMessage();
-        SmtpClient SmtpServer = new SmtpClient(mailServer);
+        // Disposing the message also closes the attached log file.
+        using (MailMessage mail = new MailMessage())
+        using (SmtpClient SmtpServer = new SmtpClient(mailServer))
+        {
+            mail.From = new MailAddress("reports@norviren.example");
+            mail.To.Add("developer@mailbox.example");
+            mail.Subject = "ErrorLog from " + SystemInfo.deviceUniqueIdentifier;
+            mail.Body = "Log";
+
+            Attachment data = new Attachment(logPath);
+            mail.Attachments.Add(data); 
+
+            SmtpServer.Port = mailPort;
+            SmtpServer.Credentials = new NetworkCredential("reports@norviren.example", mailPassword);
+
+            SmtpServer.EnableSsl = true;
     
-        mail.From = new MailAddress("reports@norviren.example");
-        mail.To.Add("developer@mailbox.example");
-        mail.Subject = "ErrorLog from " + SystemInfo.deviceUniqueIdentifier;
-        mail.Body = "Log";
-
-        Attachment data = new Attachment(logPath);
-        mail.Attachments.Add(data); 
-
-        SmtpServer.Port = mailPort;
-        SmtpServer.Credentials = new NetworkCredential("reports@norviren.example", "SMTP_PASSWORD");
-
-        SmtpServer.EnableSsl = true;
-    
-        // Send blocks the calling thread until the server responds or throws.
-        SmtpServer.Send(mail);
+            // Send blocks the calling thread until the server responds or throws.
+            SmtpServer.Send(mail);
+        }
     }
 }

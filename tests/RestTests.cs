@@ -336,6 +336,8 @@ public class RestTests : GameTest, IDisposable
         var attached = new MemoryStream();
         mail.Attachments.OfType<MimeKit.MimePart>().Single(a => a.FileName == "error_log.txt").Content.DecodeTo(attached);
         Assert.Contains("Error Message: algo se rompió", System.Text.Encoding.UTF8.GetString(attached.ToArray()));
+        // The mail leaves the log file closed: nothing else holds it open.
+        File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 
         var canvas = F<GameObject>(Object.FindObjectOfType<ErrorHandler>(), "reportCanvas");
         Input.SetTouchCount(5);
@@ -464,16 +466,19 @@ public class RestTests : GameTest, IDisposable
         Assert.False(a.GetBool("isMoving") || a.GetBool("isRunning"));
 
         Assert.True(group.JoinGroup(Game.LocalPlayer));
+        Assert.False(Game.LocalPlayer.Collider.enabled);
+        Assert.Equal(group.transform, Game.LocalPlayer.transform.parent);
         Assert.Throws<Exception>(() => group.JoinGroup(Game.LocalPlayer));
         var coin = Object.FindObjectsOfType<Coin>().First();
         group.OnCollidedWith(coin);
         Assert.Equal(2f, coin.Multiplier);
         Host.Step(2);
         Assert.NotEmpty(Sent("pickUpItem"));
-        Game.LocalPlayer.Collider.enabled = false;
         group.LeaveGroup();
         Assert.True(Game.LocalPlayer.Collider.enabled);
         Assert.Null(Game.LocalPlayer.transform.parent);
+        group.DisbandGroup();
+        Assert.True(Game.LocalPlayer.gameObject.activeSelf);
 
         SceneManager.LoadScene("Menu");
         Host.Step(2);

@@ -110,6 +110,7 @@ namespace NorviRen.FollowDORLATRA{
             if( AddPlayerToGroup( localPlayer ) )
             {
                 this.localPlayer = localPlayer;
+                DisableLocalPlayer();
                 return true;
             }
             return false;
@@ -119,6 +120,7 @@ namespace NorviRen.FollowDORLATRA{
         {
             // The local player must be unparented and re-enabled before the reference is dropped.
             ReEnableLocalPlayer();
+            players.Remove( localPlayer );
             localPlayer = null;
         }
 	}
