@@ -172,24 +172,23 @@ public class ErrorHandler : MonoBehaviour
     public void SendEmail()
     {
         // Disposing the message also closes the attached log file.
-        using (MailMessage mail = new MailMessage())
-        using (SmtpClient SmtpServer = new SmtpClient(mailServer))
-        {
-            mail.From = new MailAddress("reports@norviren.example");
-            mail.To.Add("developer@mailbox.example");
-            mail.Subject = "ErrorLog from " + SystemInfo.deviceUniqueIdentifier;
-            mail.Body = "Log";
-
-            Attachment data = new Attachment(logPath);
-            mail.Attachments.Add(data); 
-
-            SmtpServer.Port = mailPort;
-            SmtpServer.Credentials = new NetworkCredential("reports@norviren.example", mailPassword);
-
-            SmtpServer.EnableSsl = true;
+        using MailMessage mail = new MailMessage();
+        using SmtpClient SmtpServer = new SmtpClient(mailServer);
     
-            // Send blocks the calling thread until the server responds or throws.
-            SmtpServer.Send(mail);
-        }
+        mail.From = new MailAddress("reports@norviren.example");
+        mail.To.Add("developer@mailbox.example");
+        mail.Subject = "ErrorLog from " + SystemInfo.deviceUniqueIdentifier;
+        mail.Body = "Log";
+
+        Attachment data = new Attachment(logPath);
+        mail.Attachments.Add(data); 
+
+        SmtpServer.Port = mailPort;
+        SmtpServer.Credentials = new NetworkCredential("reports@norviren.example", mailPassword);
+
+        SmtpServer.EnableSsl = true;
+    
+        // Send blocks the calling thread until the server responds or throws.
+        SmtpServer.Send(mail);
     }
 }
