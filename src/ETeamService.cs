@@ -54,11 +54,11 @@ public class ETeamService : MonoBehaviour , IETeamService, ICleanable
 
     void Awake()
     {
-        // A second instance only logs. Instance keeps pointing at the first one, and this
-        // component stays alive.
+        // A second instance logs and removes itself. Instance keeps pointing at the first one.
         if (Instance != null && Instance != this)
         {
             Debug.LogWarning("No se permiten dos intancias de <ETEAMSERVICE> , eliminando esta");
+            Destroy(this);
         }
         else
         {
@@ -203,15 +203,26 @@ public class ETeamService : MonoBehaviour , IETeamService, ICleanable
     };
     #endregion
 
+    private void OnEnable()
+    {
+        // Start subscribes the first time; after an OnDisable the listeners are subscribed again here.
+        if (_listeners != null) InitService();
+    }
+
     private void OnDisable()
     {
         DisposeService();
     }
 
+    private void OnDestroy()
+    {
+        GameManager.Instance.onInGameUnloaded -= DisposeService;
+    }
+
     #region Block scene changes
     public void OnSceneChange()
     {
-        _ns.DisposeSocket(SocketListeners());
+        _ns.DisposeSocket(_listeners);
     }
     #endregion
 }

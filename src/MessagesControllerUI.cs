@@ -178,7 +178,7 @@ public class MessagesControllerUI : MonoBehaviour {
 
 		uiElement.SetInvitationBox(invitation, message, Invitation.InvitationState.Pending);
 
-		_localPlayerUI.SetCantMessages(1);
+		AddMsgCantView(cantMessagesPend);
 
 		SentMessageUi.Add(uiElement);
 	}
@@ -220,10 +220,11 @@ public class MessagesControllerUI : MonoBehaviour {
 	public void UpdateMessageState(string id, Message.MessageState state) {
 		var msg = SentMessageUi.FirstOrDefault(x => x.messageId == id);
 
-		if(msg != null) msg.SetMessageState(state);
-
-		// Lowers the pending label on every call, whether or not a sent entry matched the id.
-		SubstractMsgView(cantMessagesPend);
+		// Only a matching sent entry lowers the pending label.
+		if(msg != null) {
+			msg.SetMessageState(state);
+			SubstractMsgView(cantMessagesPend);
+		}
 	}
 
 	public void CheckIfHaveReceivedMessages(int cantMsgReceived) {

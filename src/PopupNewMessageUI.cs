@@ -40,6 +40,7 @@ public class PopupNewMessageUI : MonoBehaviour
 
         
         
+        dropdownFriends.onValueChanged.RemoveAllListeners();
         dropdownFriends.onValueChanged.AddListener((a) =>
         {
             OnSelectFriend();

@@ -92,6 +92,7 @@ public class SocialTests : GameTest, IDisposable
         Assert.Equal(1, update.Count);
         Assert.Equal("m-1", update[0]["messageId"].str);
         Assert.Equal("1", update[0]["state"].ToString());
+        Assert.Equal(new[] { "21", "22" }, F<Dictionary<string, Conversation>>(Game.MessagesManager, "conversations").Keys.OrderBy(k => k));
 
         Push("getAllMessages", "{'success':true,'messages':[{'id':'m-2','from':'22','to':'7','currentState':1,'message':{'text':'¡Ya tengo diez cartas!'}}]}");
         Assert.Equal(3, Received.Count);
@@ -106,6 +107,7 @@ public class SocialTests : GameTest, IDisposable
         var reply = Assert.Single(Received.Skip(3));
         Assert.Equal("Pedro", F<Text>(reply, "emisorName").text);
         Assert.Equal(4, Received.Count);
+        Assert.Equal("1", Count("cantMessagesPend"));
         Assert.Empty(errors);
     }
 
@@ -162,14 +164,16 @@ public class SocialTests : GameTest, IDisposable
         Assert.StartsWith("La invitación ha sido enviada", title.text);
         var mine = UI.SentMessageUi.Single(r => r.email == DemoServer.FreeEmail);
         Assert.True(States(mine)[0].activeSelf);
+        Assert.Equal(("1", "3"), (Count("cantMessagesPend"), Badge));
         Push("updateInvitationState", "{'player':{'email':'" + DemoServer.FreeEmail + "'},'currentState':1}");
         Assert.True(States(mine)[1].activeSelf);
         Assert.False(States(mine)[0].activeSelf);
+        Assert.Equal("0", Count("cantMessagesPend"));
 
         Push("listenInvitation", "{'success':true,'invitation':[{'id':'inv-2','from':'Andrés','to':'7','currentState':0}," +
             "{'id':'inv-3','from':'Marta','to':'7','currentState':1}]}");
         Assert.Equal(5, Received.Count);
-        Assert.Equal("5", Badge);
+        Assert.Equal("4", Badge);
         Assert.True(F<GameObject>(Received.Single(r => r.messageId == "inv-3"), "_acceptedUi").activeSelf);
 
         foreach (var (id, button, state, shown) in new[] { ("inv-1", "btnRejectInvitation", 2, "_rejectedUi"), ("inv-2", "btnAceptInvitation", 1, "_acceptedUi") })
@@ -206,11 +210,14 @@ public class SocialTests : GameTest, IDisposable
         Assert.True(F<GameObject>(view, "_panelEteam").activeSelf);
         Assert.False(F<GameObject>(view, "_panelLoading").activeSelf);
 
+        Game.ETeamService.enabled = false;
+        Game.ETeamService.enabled = true;
         Push("updateETeam", "[{'name':'Los Pescadores','id':'et-1','membersData':[" + Member(7, "mariapilar", 1500) + "," +
             Member(21, "Pedro", 120) + "," + Member(22, "Juana", 95) + "]}]");
         Assert.Equal(new[] { 7, 21, 22 }, MemberViews.Keys.OrderBy(k => k));
         Assert.Equal("95", F<Text>(MemberViews[22], "score").text);
         Assert.Equal("1715", F<Text>(view, "teamScore").text);
+        Assert.Equal(0.3f, F<Image>(manager, "eTeamFillImg").fillAmount, 3);
 
         GameServer.Answer("getMemberData", d => new JSONObject(("[" + Member(d["memberId"].ToString() == "21" ? 21 : 24,
             d["memberId"].ToString() == "21" ? "Pedro" : "Rosa", 150) + "]").Replace('\'', '"')));

@@ -216,6 +216,7 @@ namespace ETeam
         {
             TeamName = teamData.name;
             members.Clear();
+            eTeamFillImg.fillAmount = 0;
 
             int userId = GameManager.Instance.User.id;
 

@@ -125,7 +125,7 @@ namespace NorviRen.FollowDORLATRA.Mensajeria
                 // The message is recorded before the member lookup, so one skipped for an unknown
                 // member is never retried.
                 _currentMessages.Add(m);
-                var conversation = GetConversation(m.from);
+                var conversation = GetConversation(m.from == localID ? m.to : m.from);
                 
                 // This is the local user's own message coming back from the server. The picture
                 // shown is the recipient's, looked up by m.to, which must be a numeric id.
