@@ -39,7 +39,7 @@ public class AvatarPopup : MonoBehaviour
      public System.Collections.IEnumerator getProfileJugador(HumanPlayer humanPlayer)
      {
           string url = URI_SERVICE + "/Jugadores/" + humanPlayer.humanPlayerData.ID;
-          UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Get(url);
+          using UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Get(url);
           yield return webRequest.SendWebRequest();
           // Network and HTTP errors are logged; only a good reply reaches the JSON parser.
           if (!webRequest.isNetworkError && !webRequest.isHttpError)

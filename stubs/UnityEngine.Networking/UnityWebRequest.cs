@@ -16,7 +16,7 @@ namespace UnityEngine.Networking
         public override bool isDone => webRequest.isDone;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         public string url { get; set; }
         public bool isDone { get; private set; }
@@ -27,6 +27,9 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
+
+        // Holds no native buffers here; the real request frees them on Dispose.
+        public void Dispose() { }
 
         // A reply of null is an HTTP 404.
         public UnityWebRequestAsyncOperation SendWebRequest()
