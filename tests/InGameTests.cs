@@ -140,6 +140,13 @@ public class InGameTests : GameTest
         Move(50);
         var pos = Sent("updatePlayerPosition").Last();
         Assert.Equal((user.id.ToString(), Game.Location.currentLocation.latitude.ToString()), (pos["id"].str, pos["latitud"].str));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        try { Move(60); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        pos = Sent("updatePlayerPosition").Last();
+        var c = Game.Location.currentLocation;
+        Assert.Equal((c.latitude.ToString(CultureInfo.InvariantCulture), c.longitude.ToString(CultureInfo.InvariantCulture)), (pos["latitud"].str, pos["longitud"].str));
 
         int status = Sent("updatePlayerStatus").Count;
         Assert.True(status >= 1);
@@ -164,10 +171,14 @@ public class InGameTests : GameTest
         Move(200);
         Host.Step(2);
         Assert.Single(Sent("inGame"));
-        Move(350);
-        Host.Step(2);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        Input.compass.magneticHeading = 12.5f;
+        try { Move(350); Host.Step(2); }
+        finally { CultureInfo.CurrentCulture = culture; Input.compass.magneticHeading = 0; }
         Assert.Equal(2, Sent("inGame").Count);
         Assert.Equal(Game.Location.currentLocation.latitude.ToString(), Sent("inGame").Last()["latitud"].str);
+        Assert.Equal("12.5", Sent("inGame").Last()["compass"].str);
         Assert.Equal(Game.Location.currentLocation.latitude, Game.MapManager.CentralCoords.latitude);
         Move(550);
         Host.Step(2);
@@ -207,6 +218,17 @@ public class InGameTests : GameTest
         Host.StepSeconds(4.5f);
         Assert.False(card.gameObject.activeSelf);
         Assert.Null(MapItem(104));
+
+        var bread = MapItem(102);
+        var unknown = new JSONObject();
+        unknown.AddField("items", new JSONObject("[" + DemoServer.MapItemJson(107, 999, Lat, Lng, BoxedType.unboxed) + "]"));
+        GameServer.Push("instantiateMapItems", unknown);
+        Host.Step(2);
+        Assert.Null(MapItem(107));
+        NetworkItemsManager.HideItemsByItemId(1);
+        Assert.False(bread.gameObject.activeSelf);
+        NetworkItemsManager.ExtractFromIdToFilter(1);
+        Assert.True(bread.gameObject.activeSelf);
     }
 
     [Fact]
@@ -256,15 +278,14 @@ public class InGameTests : GameTest
     }
 
     [Fact]
-    public void EmptyServerItemList_PlayerNeverAnnounced()
+    public void EmptyServerItemList_PlayerStillAnnounced()
     {
         GameServer.Answer("getItems", _ => new JSONObject("[]"));
         Login();
         Host.StepSeconds(5);
         Assert.Single(Sent("getItems"));
-        Assert.Empty(Sent("inGame"));
-        Assert.True(LoadingShown);
-        Assert.Empty(Object.FindObjectsOfType<Item>());
+        Assert.Single(Sent("inGame"));
+        Assert.False(LoadingShown);
     }
 
     [Theory]

@@ -174,9 +174,8 @@ namespace NorviRen.FollowDORLATRA.Networking
         {
             try
             {
-                // An empty list returns before OnItemsDictGenerated and InitOnlinePlayer, so the
-                // player is never announced to the server.
-                if (data.Length == 0) yield break;
+                // An empty list stores nothing but still raises OnItemsDictGenerated and
+                // InitOnlinePlayer, so the player is announced to the server.
                 foreach (ItemData item in data)
                 {
                     // Ids 0 to 3 belong to zombies and are not stored in CardDB.
@@ -192,8 +191,8 @@ namespace NorviRen.FollowDORLATRA.Networking
             }
             finally
             {
-                // Also runs on the empty early exit. The count compares against every received
-                // entry, including the skipped ids 0 to 3.
+                // The count compares against every received entry, including the skipped ids 0
+                // to 3.
                 if (_cardDb.GetItemsCount() != data.Length)
                 {
                     Debug.LogError($"Error generando la base de datos de items. Se generaron <{_cardDb.GetItemsCount()}> de <{data.Length}>");
@@ -285,14 +284,15 @@ namespace NorviRen.FollowDORLATRA.Networking
                             // twice.
                             if (_itemsOnline.All(p => p.id != i.id))
                             {
-                                // Tracked before spawning. If a step below throws, the id stays
-                                // listed and later copies of it are skipped.
-                                _itemsOnline.Add(i);
                                 // Every boxedVideo item uses video prefab 0, whatever its itemId.
                                 GameObject card = i.boxed == BoxedType.boxedVideo ? _cardDb.GetVideoPrefab(0) : _cardDb.GetItem(i.itemId).ItemPrefab;
                                 if (card == null) Debug.LogWarning("Trying to add entitie with null prefab");
                                 GameObject obj = MapObjSpawner.Spawn(card, i.lat, i.lng, null);
                                 i.SetGameObject(obj);
+                                // Tracked only once spawned. If the prefab lookup or spawn throws,
+                                // the id is not listed, so the filters never meet it without an
+                                // object and a later copy of it is spawned again.
+                                _itemsOnline.Add(i);
                                 Item itemToAdd = obj.GetComponent<Item>();
                                 itemToAdd.temporalData = i;
 

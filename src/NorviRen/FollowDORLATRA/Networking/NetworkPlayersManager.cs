@@ -139,10 +139,10 @@ namespace NorviRen.FollowDORLATRA.Networking
             JSONObject j = new JSONObject();
 
             // Position keys use the server's field names "latitud" and "longitud", not "lat" and
-            // "lng".
+            // "lng". Commas are replaced as in InitOnlinePlayer, for cultures that write "12,5".
             j.AddField( "id", id.ToString() );
-            j.AddField( "latitud", c.latitude.ToString() );
-            j.AddField( "longitud", c.longitude.ToString() );
+            j.AddField( "latitud", c.latitude.ToString().Replace( ",", "." ) );
+            j.AddField( "longitud", c.longitude.ToString().Replace( ",", "." ) );
 
             // Only SocketIO sends anything; the other sources are accepted and ignored.
             switch( service )

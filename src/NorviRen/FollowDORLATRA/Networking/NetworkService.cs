@@ -113,9 +113,9 @@ namespace NorviRen.FollowDORLATRA.Networking
         private GameObject _popUpNoConnection;
         void Update()
         {
-            // Adds Time.fixedDeltaTime once per rendered frame, so the 5 counts frames, not
-            // seconds. At the default 0.02 that is 250 frames, about 4.2 s at 60 fps.
-            time += Time.fixedDeltaTime;
+            // Adds the real frame time, so the check runs every 5 seconds at any frame rate, also
+            // while the time scale is 0.
+            time += Time.unscaledDeltaTime;
             if(time > 5)
             {
                 // ServerStatusChecker resets time to 0, so the check repeats on that interval.
@@ -208,7 +208,7 @@ namespace NorviRen.FollowDORLATRA.Networking
             data.AddField("id", p != null ? p.id.ToString() : "5");
             data.AddField("latitud", latitud);
             data.AddField("longitud", longitud);
-            data.AddField("compass", Input.compass.magneticHeading.ToString());
+            data.AddField("compass", Input.compass.magneticHeading.ToString().Replace(",", "."));
             data.AddField("tipo", p != null ? p.tipo : "cz_f_53");
             Debug.Log("Iniciando mi jugador en socket " + data);
             // Emits straight on the socket, skipping the connection popup in EmitToServer.
