@@ -39,7 +39,7 @@ public class AdsVideosController : MonoBehaviour
         // Get singleton reward based video ad reference.
         this.rewardBasedVideo = RewardBasedVideoAd.Instance;
 
-        // RewardBasedVideoAd is a singleton, so handlers should only be registered once.
+        // RewardBasedVideoAd is a singleton, so handlers should only be registered once; OnDestroy removes them.
         this.rewardBasedVideo.OnAdLoaded += this.HandleRewardBasedVideoLoaded;
         this.rewardBasedVideo.OnAdFailedToLoad += this.HandleRewardBasedVideoFailedToLoad;
         this.rewardBasedVideo.OnAdOpening += this.HandleRewardBasedVideoOpened;
@@ -51,6 +51,18 @@ public class AdsVideosController : MonoBehaviour
         this.RequestRewardBasedVideo();
 
         _showAdButton.onClick.AddListener(ShowAd);
+    }
+
+    private void OnDestroy()
+    {
+        if (this.rewardBasedVideo == null) return;
+        this.rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+        this.rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+        this.rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+        this.rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+        this.rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+        this.rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+        this.rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
     }
 
     public void UpdateCoins() =>  _coinsCountText.text = _player?.localPlayerData.Coins.ToString();

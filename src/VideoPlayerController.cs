@@ -100,7 +100,7 @@ public class VideoPlayerController : MonoBehaviour
         }
         
         // Playback starts only from the prepareCompleted handler, so the loading canvas stays up
-        // until the source is ready.
+        // until the source is ready or fails (StopVideo hides it).
         _video.Prepare();
     }
     
@@ -161,6 +161,7 @@ public class VideoPlayerController : MonoBehaviour
         _video.Stop();
         _video.frame = 0;
         Screen.orientation = ScreenOrientation.Portrait;
+        _canvasLoading.SetActive(false);
         _videoCanvas.gameObject.SetActive(false);
     }
 

@@ -247,6 +247,16 @@ public class ItemsTests : GameTest
         Assert.Equal(score + 260, Game.LocalPlayer.humanPlayerData.Score);
         Assert.False(Game.VideoPopup.activeSelf);
         Assert.True(Game.VideoPopup.transform.GetChild(0).gameObject.activeSelf);
+
+        // The stream fails while preparing: the video and its loading canvas close, with no reward.
+        VideoPlayer.Urls.Clear();
+        Game.LocalPlayer.OpenVideo(SceneKit.Blank("JMJ_jornada"));
+        Host.Step();
+        Click(Game.VideoAccept);
+        Host.Step(3);
+        Assert.False(Game.Videos.transform.Find("VideoCanvas/Loading").gameObject.activeSelf);
+        Assert.False(Game.Videos.transform.Find("VideoCanvas").gameObject.activeSelf);
+        Assert.Equal(coins + 15, Data.Coins);
     }
 
     [Fact]
@@ -266,6 +276,15 @@ public class ItemsTests : GameTest
         Assert.Equal((coins + 20).ToString(), coinsText.text);
         Click(Game.ShowAdButton);
         Assert.False(Game.NoAdsText.gameObject.activeSelf);
+
+        // The controller destroyed and built again: one reward per ad, not one per controller ever started.
+        var ads = Object.Instantiate(Game.Ads.gameObject, Game.Ads.transform.parent);
+        Object.Destroy(Game.Ads.gameObject);
+        Host.Step(4);
+        coins = Data.Coins;
+        Click(Find<Button>(ads, "Panel/BtnVerAnuncio"));
+        Host.Step(4);
+        Assert.Equal(coins + 20, Data.Coins);
     }
 
     [Theory]
