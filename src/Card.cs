@@ -60,7 +60,7 @@ public class Card : Item ,IComparable<CardData>
         var c1 = data.rarity;
         var c2 = obj.rarity;
         if (c1 == c2) 
-            return name.CompareTo(obj.name);
+            return data.name.CompareTo(obj.name);
         else if(c1 < c2) 
             return -1;
         else

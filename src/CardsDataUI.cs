@@ -77,9 +77,8 @@ public class CardsDataUI : MonoBehaviour
         // Read here but not used below.
         Boo.Lang.List<Inventory> _inventories = GameManager.Instance.User.inventory;
 
-        CardData[] _biblicalData = _cardAlbum.GetAlbumCards<Biblical>();
-        // This counts every album entry, duplicates included, while the other sections count
-        // matched rows.
+        // One entry per card ID, so copies count once in the count and fill.
+        CardData[] _biblicalData = _cardAlbum.GetAlbumCards<Biblical>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
         biblicalCant.text = _biblicalData.Length+"";
         float _countBiblical  = biblicalRows.Length ;
         // Float divisor avoids integer division; for example 3 cards over 12 rows gives 0.25. An
@@ -114,7 +113,7 @@ public class CardsDataUI : MonoBehaviour
             }
         }
 
-        _biblicalData = _cardAlbum.GetAlbumCards<MarianAdvocation>();
+        _biblicalData = _cardAlbum.GetAlbumCards<MarianAdvocation>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
         int countMAdvUnlocked = 0;
         foreach (var row in marianAdvocationRows)
         {
@@ -125,7 +124,7 @@ public class CardsDataUI : MonoBehaviour
                 if (int.Parse(row.name) == crd.ID)
                 {
 
-                    // Counted per matched row, so an ID held twice also counts twice here.
+                    // Counted per matched row; an ID held twice counts once.
                     countMAdvUnlocked++;
 
                     int qty = _cardAlbum.GetAlbumCards<MarianAdvocation>().Count(x => x.ID == crd.ID);

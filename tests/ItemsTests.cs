@@ -189,8 +189,8 @@ public class ItemsTests : GameTest
         EnterGame();
         foreach (int id in new[] { 10, 10, 20, 21 }) Game.LocalPlayer.AddCard(CardDB.Instance.SearchByID(id));
         Click(Game.AlbumButton);
-        Assert.Equal("2", Find<Text>(Game.Album, "biblical/Cant").text);
-        Assert.Equal(2f / 3, Find<Image>(Game.Album, "biblical/Fill").fillAmount, 3);
+        Assert.Equal("1", Find<Text>(Game.Album, "biblical/Cant").text);
+        Assert.Equal(1f / 3, Find<Image>(Game.Album, "biblical/Fill").fillAmount, 3);
         Assert.Equal("1", Find<Text>(Game.Album, "marianAdvocation/Cant").text);
         Assert.Equal("1", Find<Text>(Game.Album, "saintsAndBlessed/Cant").text);
         Assert.Equal(1f, Find<Image>(Game.Album, "saintsAndBlessed/Fill").fillAmount);

@@ -54,9 +54,9 @@ namespace Networking.Services
                 { "id", id.ToString() }
             };
 
-            // The reply goes to TriviaController.Instance.DiscardItem, so that instance must exist
-            // when this runs. There is no try block here, so emit errors reach the caller.
-            _ns.EmitToServer(new JSONObject(dict), "discardItem", TriviaController.Instance.DiscardItem);
+            // The reply goes to the caller's action. There is no try block here, so emit errors
+            // reach the caller.
+            _ns.EmitToServer(new JSONObject(dict), "discardItem", action);
         }
         #endregion
     }
