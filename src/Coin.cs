@@ -4,7 +4,7 @@ using UnityEngine;
 public class Coin : Consumable
 {
     public static Action<Coin> onCoinClicked;
-    [SerializeField] private uint Coins => (uint) Value;
+    private uint Coins => (uint) Value;
     
     protected override void Start()
     {
