@@ -140,10 +140,7 @@ public class InGameTests : GameTest
         Move(50);
         var pos = Sent("updatePlayerPosition").Last();
         Assert.Equal((user.id.ToString(), Game.Location.currentLocation.latitude.ToString()), (pos["id"].str, pos["latitud"].str));
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
-        try { Move(60); }
-        finally { CultureInfo.CurrentCulture = culture; }
+        UnderCommaCulture(() => Move(60));
         pos = Sent("updatePlayerPosition").Last();
         var c = Game.Location.currentLocation;
         Assert.Equal((c.latitude.ToString(CultureInfo.InvariantCulture), c.longitude.ToString(CultureInfo.InvariantCulture)), (pos["latitud"].str, pos["longitud"].str));
@@ -171,11 +168,9 @@ public class InGameTests : GameTest
         Move(200);
         Host.Step(2);
         Assert.Single(Sent("inGame"));
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
         Input.compass.magneticHeading = 12.5f;
-        try { Move(350); Host.Step(2); }
-        finally { CultureInfo.CurrentCulture = culture; Input.compass.magneticHeading = 0; }
+        UnderCommaCulture(() => { Move(350); Host.Step(2); });
+        Input.compass.magneticHeading = 0;
         Assert.Equal(2, Sent("inGame").Count);
         Assert.Equal(Game.Location.currentLocation.latitude.ToString(), Sent("inGame").Last()["latitud"].str);
         Assert.Equal("12.5", Sent("inGame").Last()["compass"].str);

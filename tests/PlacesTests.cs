@@ -33,9 +33,7 @@ public class PlacesTests : GameTest
     [Fact]
     public void J29_CategoryButtonListsNearbyPointsAndPutsThemOnTheMap()
     {
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
-        try { OpenPanel("church"); } finally { CultureInfo.CurrentCulture = culture; }
+        UnderCommaCulture(() => OpenPanel("church"));
         var ask = GameServer.Emitted.Single(e => e.ev == "nearPois").data;
         var here = Game.Location.currentLocation;
         Assert.Equal((here.latitude.ToString(CultureInfo.InvariantCulture), here.longitude.ToString(CultureInfo.InvariantCulture), "church"), (ask["lat"].str, ask["lng"].str, ask["type"].str));

@@ -15,4 +15,13 @@ public abstract partial class GameTest
         GameScenes.Register();
         DemoServer.Setup();
     }
+
+    /// <summary>Runs the steps under a culture that writes decimals with a comma, then restores the culture.</summary>
+    protected static void UnderCommaCulture(System.Action steps)
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        try { steps(); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
 }
