@@ -130,7 +130,7 @@ public class MenuTests : GameTest
         Click("BtnLogin");
         Assert.False(m.btnLogin.interactable);
         Host.Step(3);
-        Assert.Equal("{\"email\":\"maria@followjc.org\",\"password\":\"wrong-pass\",\"loggedInFacebook\":\"False\"}", LastEmit("login").ToString());
+        Assert.Equal("{\"email\":\"maria@mailbox.example\",\"password\":\"wrong-pass\",\"loggedInFacebook\":\"False\"}", LastEmit("login").ToString());
         Assert.True(m.popUpLogin.activeSelf);
         Assert.Equal("\"Usuario o contraseña incorrectos\"", PopupText(m.popUpLogin));
         Assert.True(m.btnLogin.interactable);
@@ -266,7 +266,7 @@ public class MenuTests : GameTest
         Assert.True(button.interactable);
         Click("BtnRecoverPass");
         Host.Step(3);
-        Assert.Equal("{\"email\":\"maria@followjc.org\"}", LastEmit("rememberPassword").ToString());
+        Assert.Equal("{\"email\":\"maria@mailbox.example\"}", LastEmit("rememberPassword").ToString());
         Assert.Equal("Te enviamos un e-mail para recuperar tu contraseña", PopupText(m.popUpRecoverPassword));
     }
 

@@ -150,11 +150,11 @@ public class SocialTests : GameTest, IDisposable
         var title = F<Text>(view, "_invitationTitle");
         Click(view, "invitePlayerbtn");
         Assert.True(F<GameObject>(view, "_panelInviteMember").activeSelf);
-        F<InputField>(view, "_inputInvite").text = "nadie@followjc.org";
+        F<InputField>(view, "_inputInvite").text = "nadie@mailbox.example";
         Click(view, "_confirmInviteMember");
         Assert.True(F<GameObject>(view, "_popUpInvitation").activeSelf);
         Assert.StartsWith("Lo sentimos", title.text);
-        Assert.Contains("nadie@followjc.org", F<Text>(view, "_invitationDesc").text);
+        Assert.Contains("nadie@mailbox.example", F<Text>(view, "_invitationDesc").text);
         Assert.Single(UI.SentMessageUi);
 
         F<InputField>(view, "_inputInvite").text = DemoServer.FreeEmail;
@@ -286,7 +286,7 @@ public class SocialTests : GameTest, IDisposable
         Assert.Equal("0", Badge);
         Assert.False(Game.MessagesBadge.activeSelf);
         Push("listenReadConfirmation", "{'messageId':'zz','status':2}");
-        Push("updateInvitationState", "{'player':{'email':'zz@followjc.org'},'currentState':2}");
+        Push("updateInvitationState", "{'player':{'email':'zz@mailbox.example'},'currentState':2}");
         Assert.Equal("0", Count("cantMessagesPend"));
         Assert.False(F<Text>(UI, "cantMessagesPend").transform.parent.gameObject.activeSelf);
         Click(Received.Single(r => r.messageId == "m-1"), "btnFriendBox");

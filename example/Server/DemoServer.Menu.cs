@@ -5,7 +5,7 @@ using SocketIO;
 public static partial class DemoServer
 {
     /// <summary>The demo account: the example and the tests log in with it.</summary>
-    public const string Email = "maria@followjc.org";
+    public const string Email = "maria@mailbox.example";
     public const string Password = "fe2024";
 
     /// <summary>The server's accounts by e-mail (players as the server sends them).</summary>

@@ -30,9 +30,9 @@ public static partial class DemoServer
     {
         new[]
         {
-            ("31", "pedro@followjc.org", "Pedro", 4200, "AR"), ("32", "ana@followjc.org", "Ana", 3900, "BR"),
-            ("33", "lucia@followjc.org", "Lucía", 2800, "IT"), ("34", "joaquin@followjc.org", "Joaquín", 1800, "AR"),
-            ("35", "tomas@followjc.org", "Tomás", 600, "FR"), ("36", "nuevo@followjc.org", "Nuevo", 0, "CL"),
+            ("31", "pedro@mailbox.example", "Pedro", 4200, "AR"), ("32", "ana@mailbox.example", "Ana", 3900, "BR"),
+            ("33", "lucia@mailbox.example", "Lucía", 2800, "IT"), ("34", "joaquin@mailbox.example", "Joaquín", 1800, "AR"),
+            ("35", "tomas@mailbox.example", "Tomás", 600, "FR"), ("36", "nuevo@mailbox.example", "Nuevo", 0, "CL"),
         },
         new[] { ("AR", "", "AR", 7500, "AR"), ("BR", "", "BR", 3900, "BR"), ("IT", "", "IT", 2800, "IT"), ("FR", "", "FR", 600, "FR"), ("XX", "", "XX", 300, "XX"), ("CL", "", "CL", 0, "CL") },
         new[] { ("1", "", "Los Apóstoles", 1300, "AR"), ("2", "", "Luz del Mundo", 900, "BR"), ("3", "", "Sal de la Tierra", 500, "IT"), ("4", "", "Misioneros", 120, "AR"), ("5", "", "Recién llegados", 0, "CL") },

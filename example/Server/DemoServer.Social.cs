@@ -10,11 +10,11 @@ public static partial class DemoServer
     /// <summary>The demo player's teammates in the eTeam "Los Pescadores".</summary>
     public static readonly (int id, string nickname, string email, int score, int level)[] Teammates =
     {
-        (21, "Pedro", "pedro@followjc.org", 120, 3), (22, "Juana", "juana@followjc.org", 80, 2), (23, "Tomás", "tomas@followjc.org", 45, 1),
+        (21, "Pedro", "pedro@mailbox.example", 120, 3), (22, "Juana", "juana@mailbox.example", 80, 2), (23, "Tomás", "tomas@mailbox.example", 45, 1),
     };
     public const string TeamName = "Los Pescadores";
     /// <summary>A player with no eTeam yet: inviting them succeeds; any other unknown e-mail fails.</summary>
-    public const string FreeEmail = "lucas@followjc.org";
+    public const string FreeEmail = "lucas@mailbox.example";
     /// <summary>A profile picture as the server stores it (base64 PNG, 1x1).</summary>
     public const string Picture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
 
