@@ -174,17 +174,17 @@ public class AuthManager : MonoBehaviour
         if (menuUI.picker.isImagePick)
         {
             Debug.Log("Picker texture");
-            finalImage = StringTransformer.ScaleTexture(menuUI.picker.texture, (int)60, (int)60); 
+            finalImage = StringTransformer.ScaleTexture(menuUI.picker.texture, 60, 60); 
             
         }
         else if (FacebookController.texture != null)
         {
-            finalImage = StringTransformer.ScaleTexture(FacebookController.texture, (int)60, (int)60); 
+            finalImage = StringTransformer.ScaleTexture(FacebookController.texture, 60, 60); 
         }
         else
         {
             Debug.Log("Generic texture");
-            finalImage = StringTransformer.ScaleTexture(menuUI.genericImg.sprite.texture, (int)60, (int)60); 
+            finalImage = StringTransformer.ScaleTexture(menuUI.genericImg.sprite.texture, 60, 60); 
         }
         
         jsonObject.AddField("guest", GameManager.Instance.guessPlayer);

@@ -36,7 +36,7 @@ public class StringTransformer
         {
             for (int j = 0; j < texture2DTest.width; ++j)
             {
-                Color newColor = source.GetPixelBilinear((float)j /( (float)texture2DTest.width), (float)i /( (float)texture2DTest.height));
+                Color newColor = source.GetPixelBilinear((float)j / texture2DTest.width, (float)i / texture2DTest.height);
                 texture2DTest.SetPixel(j, i, newColor);
             }
         }
