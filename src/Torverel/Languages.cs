@@ -51,7 +51,6 @@ namespace Torverel
                 }
                 catch (System.ArgumentException err)
                 {
-                    string duplicatekey = currentNode.Name;
                     Debug.Log("ERROR ETIQUETA REPETIDA: " + err.Message);
                     Debug.Log("ETIQUETA => " + currentNode.Name);
                 }
