@@ -51,7 +51,7 @@ public class ProfileController : MonoBehaviour
         _countryFlag.gameObject.SetActive(_countryFlag.sprite ? true : false);
         _about.text = player.extraData1?.acercaDeMi;
         _score.text = player.score.ToString();
-        var coins = player.inventory.Count(x => x.itemId.Equals(3));
+        var coins = player.inventory.Count(x => x.itemId.Equals((int)ServerItem.Type.coin));
         _coins.text = coins.ToString();
         _healthSlider.value = player.salud;
         _waterSlider.value = player.hidratacion;
