@@ -78,17 +78,17 @@ public class CardsDataUI : MonoBehaviour
         Boo.Lang.List<Inventory> _inventories = GameManager.Instance.User.inventory;
 
         // One entry per card ID, so copies count once in the count and fill.
-        CardData[] _biblicalData = _cardAlbum.GetAlbumCards<Biblical>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
-        biblicalCant.text = _biblicalData.Length+"";
+        CardData[] _ownedCards = _cardAlbum.GetAlbumCards<Biblical>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
+        biblicalCant.text = _ownedCards.Length+"";
         float _countBiblical  = biblicalRows.Length ;
         // Float divisor avoids integer division; for example 3 cards over 12 rows gives 0.25. An
         // empty row array gives infinity.
-        biblicalFill.fillAmount = _biblicalData.Length/_countBiblical;
+        biblicalFill.fillAmount = _ownedCards.Length/_countBiblical;
 
         foreach (var row in biblicalRows)
         {
 
-            foreach (var crd in _biblicalData)
+            foreach (var crd in _ownedCards)
             {
 
                 if (int.Parse(row.name) == crd.ID)
@@ -113,12 +113,12 @@ public class CardsDataUI : MonoBehaviour
             }
         }
 
-        _biblicalData = _cardAlbum.GetAlbumCards<MarianAdvocation>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
+        _ownedCards = _cardAlbum.GetAlbumCards<MarianAdvocation>().GroupBy(x => x.ID).Select(x => x.First()).ToArray();
         int countMAdvUnlocked = 0;
         foreach (var row in marianAdvocationRows)
         {
 
-            foreach (var crd in _biblicalData)
+            foreach (var crd in _ownedCards)
             {
 
                 if (int.Parse(row.name) == crd.ID)
@@ -152,7 +152,7 @@ public class CardsDataUI : MonoBehaviour
 
             // This loop reuses the Marian advocation list fetched above, so saints rows match
             // against those IDs.
-            foreach (var crd in _biblicalData)
+            foreach (var crd in _ownedCards)
             {
 
                 if (int.Parse(row.name) == crd.ID)
