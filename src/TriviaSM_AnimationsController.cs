@@ -14,9 +14,9 @@ public class TriviaSM_AnimationsController : MonoBehaviour
         SM_AC.SetTrigger("OpenTrivia");
     }
 
-    public void Answered(bool how)
+    public void Answered(bool correct)
     {
-        if (how) SM_AC.SetTrigger("Correct");
+        if (correct) SM_AC.SetTrigger("Correct");
         else
         {
             SM_AC.SetTrigger("Incorrect");
