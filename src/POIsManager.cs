@@ -133,7 +133,7 @@ public class POIsManager : MonoBehaviour {
     {
         float result = _lm.currentLocation.DistanceFromPoint(new Coordinates(lat, lng));
 
-        int roundedInt = (int)Math.Round((double)result);
+        int roundedInt = (int)Math.Round(result);
         return $"{roundedInt} mts";
     }
 
