@@ -22,8 +22,7 @@ namespace Ranking
         {
             // Uses whichever active NetworkService the scene holds at construction time. Later
             // scene changes are not picked up.
-            var nService = GameObject.FindObjectOfType<NetworkService>();
-            _ns = nService;
+            _ns = GameObject.FindObjectOfType<NetworkService>();
         }
     }
 }
