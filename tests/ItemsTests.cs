@@ -11,7 +11,7 @@ using UnityEngine.Video;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Pick-ups, card trivia, stats and HUD, recharge, album, video and ad rewards (J17-J23) and their rules.</summary>
+/// <summary>Pick-ups, card trivia, stats and HUD, recharge, album, video and ad rewards, and their rules.</summary>
 public class ItemsTests : GameTest
 {
     LocalPlayerData Data => Game.LocalPlayer.localPlayerData;

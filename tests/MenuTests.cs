@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The start, boot and account screens (jobs J1-J11) and the rules they rest on.</summary>
+/// <summary>The start, boot and account screens, and the rules they rest on.</summary>
 public class MenuTests : GameTest
 {
     MenuUI Menu => Object.FindObjectOfType<MenuUI>();

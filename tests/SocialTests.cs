@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using State = NorviRen.FollowDORLATRA.Mensajeria.Message.MessageState;
 
-/// <summary>Messages, read receipts, invitations and the eTeam (J24-J28), then the rules they rest on.</summary>
+/// <summary>Messages, read receipts, invitations and the eTeam, then the rules they rest on.</summary>
 public class SocialTests : GameTest, IDisposable
 {
     readonly List<string> errors = new List<string>();

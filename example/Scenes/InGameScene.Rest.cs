@@ -139,7 +139,7 @@ public static partial class GameScenes
     }
 }
 
-/// <summary>The [rest] screens of the InGame scene.</summary>
+/// <summary>The other screens of the InGame scene.</summary>
 public partial class InGame
 {
     public DonationManager Donations;

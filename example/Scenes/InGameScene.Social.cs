@@ -22,7 +22,7 @@ public static partial class GameScenes
 {
     static partial void BuildSocial(InGame g)
     {
-        // ETeamService before ETeamManager on the same object: the manager reads ETeamService.Instance in its Awake (M20).
+        // ETeamService before ETeamManager on the same object: the manager reads ETeamService.Instance in its Awake.
         g.SocialData = Obj("SocialData");
         g.SocialData.tag = "DataContainer";
         g.ETeamService = g.SocialData.Add<ETeamService>();

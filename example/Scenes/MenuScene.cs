@@ -126,6 +126,6 @@ public static partial class GameScenes
         return b;
     }
 
-    /// <summary>What the menu holds for the [rest] screens (settings, device check, ...), in MenuScene.Rest.cs.</summary>
+    /// <summary>What the menu holds for the other screens (the version label), in MenuScene.Rest.cs.</summary>
     static partial void BuildMenuRest();
 }
