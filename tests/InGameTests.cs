@@ -259,8 +259,7 @@ public class InGameTests : GameTest
     [Fact]
     public void ConsumableIds_KeptOutOfCardDatabase()
     {
-        List<(string text, LogType type)> logs = null;
-        logs = Logs(() => EnterGame());
+        var logs = Logs(() => EnterGame());
         var db = Game.CardDB;
         foreach (var (id, name) in new[] { (0, "Oración"), (1, "Pan"), (3, "Talento") })
         {
