@@ -26,12 +26,12 @@ public class PopupInvitationUI : MonoBehaviour
    void Start()
    {
       _msgManager = FindObjectOfType<MessagesManager>();
-      // Both buttons go through AceptInvitation and differ only in the state passed.
-      btnAceptInvitation.onClick.AddListener(() => AceptInvitation(Invitation.InvitationState.Acepted));
-      btnRejectInvitation.onClick.AddListener(() => AceptInvitation(Invitation.InvitationState.Rejected));
+      // Both buttons go through AnswerInvitation and differ only in the state passed.
+      btnAceptInvitation.onClick.AddListener(() => AnswerInvitation(Invitation.InvitationState.Acepted));
+      btnRejectInvitation.onClick.AddListener(() => AnswerInvitation(Invitation.InvitationState.Rejected));
    }
    
-   void AceptInvitation(Invitation.InvitationState response)
+   void AnswerInvitation(Invitation.InvitationState response)
    {
        // Taps send nothing until SetPopupValues has given an id.
        if (invitationId == null)
