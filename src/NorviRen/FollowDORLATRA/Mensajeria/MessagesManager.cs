@@ -393,14 +393,14 @@ namespace NorviRen.FollowDORLATRA.Mensajeria
             // A missing or JSON-null payload is ignored before "success" is read.
             if (null == e.data || e.data == JSONObject.nullJO) return;
             
-            var s = e.data.GetField("success").ToString();
+            var success = e.data.GetField("success").ToString();
 
-            if (!bool.Parse(s))
+            if (!bool.Parse(success))
                 return;
 
-            var i = e.data.GetField("invitation").ToString();
+            var invitationsJson = e.data.GetField("invitation").ToString();
             
-            Invitation[] invitations = JsonConvert.DeserializeObject<Invitation[]>(i);
+            Invitation[] invitations = JsonConvert.DeserializeObject<Invitation[]>(invitationsJson);
             GenerateInvitations(invitations);
         }
 
