@@ -68,7 +68,6 @@ namespace ETeam
         public void InviteNewMember(string toEmail)
         {
             int userId = GameManager.Instance.User.id;
-            string eTeamId = _currentETeam.id;
 
             _messagesManager.SendInvitation(toEmail, (o) => 
             {
