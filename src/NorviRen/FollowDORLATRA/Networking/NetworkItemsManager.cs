@@ -217,8 +217,7 @@ namespace NorviRen.FollowDORLATRA.Networking
             {
                 item.photo = photo.str;
                 Debug.LogWarning("ITEM ID -> " + item.itemId);
-                var abc = SaveImage(item.photo, itemPath);
-                yield return abc;
+                yield return SaveImage(item.photo, itemPath);
             }
             // Checked after the image save, so the file is written even when CardDB is missing.
             if (_cardDb == null)
@@ -233,8 +232,8 @@ namespace NorviRen.FollowDORLATRA.Networking
         private IEnumerator SaveImage(string photo, string path)
         {
             // Throws FormatException when the photo is not valid base64.
-            var bxara = Convert.FromBase64String(photo);
-            BinaryHandler.SaveBinary(path, bxara);
+            var bytes = Convert.FromBase64String(photo);
+            BinaryHandler.SaveBinary(path, bytes);
             yield break;
         }
 
