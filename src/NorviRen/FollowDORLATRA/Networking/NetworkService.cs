@@ -239,13 +239,13 @@ namespace NorviRen.FollowDORLATRA.Networking
 
         private void ServerError(SocketIOEvent e)
         {
-            Debug.Log("[SocketIO] Error received: " + e.name + " : "+((SocketIOEvent)e).ToString());
+            Debug.Log("[SocketIO] Error received: " + e.name + " : "+e.ToString());
             Debug.LogErrorFormat("ERROR SERVIDOR");
         }
 
         private void ServerClose(SocketIOEvent e)
         {
-            Debug.Log("[SocketIO] Close received: " + e.name + " : " + ((SocketIOEvent)e).ToString());
+            Debug.Log("[SocketIO] Close received: " + e.name + " : " + e.ToString());
             Debug.LogErrorFormat("SERVIDOR DESCONECTADO");
             
             OnServerConnected?.Invoke(false);
